@@ -161,8 +161,7 @@ public class MainScript : MonoBehaviour
     // Spawn Puddle
     void SpawnPuddle()
     {
-        float RandomWidthPos = 0;
-        RandomWidthPos = Random.Range(0, 2) != 1 ? -200f : 200f;
+        float RandomWidthPos = Random.Range(0, 2) != 1 ? -200f : 200f;
         //Repeating protection
         if (RandomWidthPos > 0)
         {
